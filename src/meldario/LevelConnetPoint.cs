@@ -1,0 +1,8 @@
+namespace meldario
+{
+    public class LevelConnetPoint
+    {
+        public string ids;
+        public string color;
+    }
+}
