@@ -27,8 +27,7 @@ namespace meldario
         }
     
         /// <summary>
-        /// Every path returns false, so no ad is ever allowed; limits are in seconds, e.g. 60*7 =
-        /// 420.
+        /// Limits are in seconds, e.g. 60*7 = 420.
         /// </summary>
         public bool CanPlayAds()
         {
@@ -46,7 +45,7 @@ namespace meldario
             {
                 return false;
             }
-            return false;
+            return true;
         }
         public int AdsPlayInterval()
         {

@@ -9,7 +9,7 @@ namespace meldario
 {
     public class NetworkController : MonoBehaviour
     {
-        private const string url = "http://203.0.113.10:7770/casualgame";
+        public string url = "http://203.0.113.10:7770/casualgame";
 
         private const string packageName = "com.example.game";
         private const string channel = "chuanshanjia";
