@@ -26,7 +26,7 @@ namespace Player
         public readonly List<HuanButtonController> Rings = new List<HuanButtonController>();
         readonly Transform uiParent;
         readonly Text levelText, goldText, tipCountText, priceText;
-        readonly GameObject shopUi, shopButton, hardUI, completion, continueButton, uiMask;
+        readonly GameObject shopUi, shopButton, hardUI, completion, continueButton;
         readonly List<string> effects = new List<string>();
         readonly HashSet<GameObject> seenRoots = new HashSet<GameObject>();
 
@@ -72,7 +72,7 @@ namespace Player
             var tipButton = Make<Image>("TipButton", gameUi);
             var tipBadge = Make("TipBadge", tipButton.transform, true, true);
             tipCountText = Make<Text>("TipCount", tipBadge.transform);
-            uiMask = Make("UiMask", canvas, false, true);
+            var uiMask = Make("UiMask", canvas, false, true);
 
             var barPanel = Make<DragHandlerGrid>("BarPanel", gameButton, true, true);
             barPanel.transform.localPosition = new Vector3(0, -820, 0);
