@@ -71,9 +71,7 @@ namespace UnityEngine
             }
             foreach (Transform child in source.transform.children.ToList())
             {
-                GameObject cc = CloneTree(child.gameObject, map);
-                cc.transform.parentT = copy.transform;
-                copy.transform.children.Add(cc.transform);
+                CloneTree(child.gameObject, map).transform.SetParentRaw(copy.transform);
             }
             return copy;
         }
