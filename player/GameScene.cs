@@ -369,9 +369,7 @@ namespace Player
                 case "pipe":
                 case "ring":
                     if (!int.TryParse(arg, out int n) || n < 0 || n > 11) return "no such skin: " + arg;
-                    var skin = w[0] == "pipe" ? (MonoBehaviour)Pipes[n] : Rings[n];
-                    var button = w[0] == "pipe" ? Pipes[n].button : Rings[n].button;
-                    return Hidden(button.gameObject, () => { if (skin is RodeButtonController r) r.SelectGuanZi(); else ((HuanButtonController)skin).SelectGuanZi(); });
+                    return w[0] == "pipe" ? Hidden(Pipes[n].button.gameObject, Pipes[n].SelectGuanZi) : Hidden(Rings[n].button.gameObject, Rings[n].SelectGuanZi);
                 case "tap":
                     var tapped = Point(arg);
                     if (tapped == null) return "no point to touch: " + arg;
