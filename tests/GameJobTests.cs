@@ -101,12 +101,15 @@ namespace Meldario.Tests
         }
 
         [Fact]
-        public void G6_EveryFifthLevelGivesATipAndTheLastWrapsToTheFirst()
+        public void G6_ATapThatCompletesCountsOnceEveryFifthGivesATipAndTheLastWraps()
         {
             using var play = new Play(("levelIndex", 4));
             play.Game();
-            play.Do("start");
-            play.Solve();
+            play.Do("start", "drag 1 005", "drag 1 008", "drag 1 002", "drag 1 006", "tap 005");
+            string log = play.Log.ToString();
+            Assert.Single(log.Split('\n'), l => l.StartsWith("[Umeng] FinishLevel"));
+            Assert.Single(log.Split('\n'), l => l.StartsWith("[Umeng] Bonus"));
+            Assert.Equal(5, PlayerPrefs.GetInt("levelIndex"));
             Assert.Equal(3, PlayerPrefs.GetInt("tipCount"));
             play.Do("continue");
             play.Solve();
@@ -252,6 +255,11 @@ namespace Meldario.Tests
             Assert.Contains("第2关", play.Screen);
             play.Do("prev");
             Assert.Contains("第1关", play.Screen);
+            play.Do("prev");
+            Assert.Contains("第6关", play.Screen);
+            play.Do("next");
+            Assert.Contains("第1关", play.Screen);
+            Assert.Equal(0, PlayerPrefs.GetInt("levelIndex"));
         }
 
         [Fact]

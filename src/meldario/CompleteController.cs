@@ -395,6 +395,10 @@ public class CompleteController : MonoBehaviour
     {
         int levelIndex = PlayerPrefs.GetInt("levelIndex",0);
         levelIndex = levelIndex + 1;
+        if (levelIndex > new LevelData().ReadJson().Count - 1)
+        {
+            levelIndex = 0;
+        }
         PlayerPrefs.SetInt("levelIndex", levelIndex);
         NextLevel();
     }
@@ -403,6 +407,10 @@ public class CompleteController : MonoBehaviour
     {
         int levelIndex = PlayerPrefs.GetInt("levelIndex", 0);
         levelIndex = levelIndex - 1;
+        if (levelIndex < 0)
+        {
+            levelIndex = new LevelData().ReadJson().Count - 1;
+        }
         PlayerPrefs.SetInt("levelIndex", levelIndex);
         NextLevel();
     }

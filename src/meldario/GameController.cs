@@ -1010,7 +1010,7 @@ namespace meldario
                         }
                         if (meshDict.Count == 0)
                         {
-                            break;
+                            return;
                         }
                     }
                 }
@@ -1274,6 +1274,7 @@ namespace meldario
                     youmeng.GameComplete("h" + index.ToString());
                 }
                 completeController.LevelComplete();
+                meshDict.Clear();
                 Debug.Log("cccccccccccccccccccccccccc");
             }
         }
@@ -1354,6 +1355,10 @@ namespace meldario
                             LineComplite(lineId);
                             break;
                         }
+                    }
+                    if (meshDict.Count == 0)
+                    {
+                        break;
                     }
                 }
             }
