@@ -29,6 +29,8 @@ namespace Player
         readonly GameObject shopUi, shopButton, hardUI, completion, continueButton;
         readonly List<string> effects = new List<string>();
         readonly HashSet<GameObject> seenRoots = new HashSet<GameObject>();
+        bool chestGoldShown;
+        Sprite chestRingShown;
 
         public GameScene(string serverUrl)
         {
@@ -340,15 +342,20 @@ namespace Player
             return null;
         }
 
+        /// <summary>What lies over the board and takes a touch, as Unity's EventSystem finds it.</summary>
+        string Covered() =>
+            completion.activeSelf ? "the completion panel is on top" : Controller.uiMask.activeSelf ? "the screen is masked" : null;
+
         protected override string Command(string[] w, ref float seconds)
         {
             string arg = w.Length > 1 ? w[1] : "";
+            if (w[0] is "tap" or "drag" or "move" or "swipe" or "scroll" && Covered() != null) return Covered();
             switch (w[0] + (w.Length > 1 && (w[0] == "chest" || w[0] == "page" || w[0] == "scroll") ? " " + arg : ""))
             {
                 case "start": Manager.MoveToGame(); Controller.StartGame(); return null;
                 case "back": Manager.MoveToGame(); return null;
                 case "shop": return Hidden(shopButton, Manager.MoveToWatch);
-                case "tip": Controller.GetTipWidthCount(); return null;
+                case "tip": return Hidden(Controller.gameObject, Controller.GetTipWidthCount);
                 case "hard": return Hidden(hardUI, Controller.ChangeHardMode);
                 case "continue": return Hidden(continueButton, Complete.NextLevel);
                 case "chest open": return Hidden(Complete.kaibaoxiangImg.gameObject, Complete.OpenBaoxiang);
@@ -403,7 +410,7 @@ namespace Player
 
         public static bool Lit(LineController l) => l.lightImage.color.a > 0.5f;
 
-        /// <summary>Notes the effects that start during the frames: sounds, light runs, sparks.</summary>
+        /// <summary>Notes the effects that start during the frames: sounds, light runs, sparks, what the chest gives.</summary>
         protected override void AfterFrame()
         {
             foreach (GameObject root in Engine.Roots)
@@ -419,6 +426,13 @@ namespace Player
                 else if (root.GetComponent<LineParticleController>() != null) effects.Add("light run");
                 else if (root.name.StartsWith("Light")) effects.Add("spark");
             }
+            var cc = Complete;
+            if (cc.baoxiangImages.gameObject.activeSelf && !chestGoldShown)
+                effects.Add("chest gave " + cc.baoxiangImages.GetChild(0).GetChild(0).GetComponent<Text>().text + " gold");
+            chestGoldShown = cc.baoxiangImages.gameObject.activeSelf;
+            Sprite ring = cc.openBaoxiang.activeSelf ? cc.daojuImage.sprite : null;
+            if (ring != null && ring != chestRingShown) effects.Add("chest gave ring " + ring.name);
+            chestRingShown = ring ?? chestRingShown;
         }
 
         public override string Screen()
@@ -428,7 +442,7 @@ namespace Player
             bool shopShown = shopUi.activeSelf && Manager.GameButton.localPosition.y < 0 && !completion.activeSelf;
             sb.Line((inGame ? levelText.text : "title") + "   gold " + goldText.text +
                     (!inGame ? "" : tipCountText.gameObject.activeInHierarchy ? "   tips " + tipCountText.text : "   tips 0 (ad)") +
-                    "   music " + Music.musicButton.sprite?.name +
+                    "   music " + Music.musicButton.sprite?.name + " (" + Music.GetComponent<AudioSource>().clip.name + ")" +
                     hardUI.activeInHierarchy.Show("hard mode") + shopButton.activeInHierarchy.Show("shop" + (Manager.shopRedPoint.activeSelf ? " •" : "")) +
                     Jiaocheng.finger.gameObject.activeSelf.Show("tutorial finger: drag") + Jiaocheng.fingerClick.gameObject.activeSelf.Show("tutorial finger: tap") +
                     Bar.leftButton.activeSelf.Show("<") + Bar.rightButton.activeSelf.Show(">"));
@@ -444,9 +458,7 @@ namespace Player
                 var cc = Complete;
                 sb.Line("LEVEL COMPLETE   chest " + cc.chestText.text + "   gold +" + cc.goldText.text +
                         continueButton.activeSelf.Show("continue") + cc.kaibaoxiangImg.gameObject.activeSelf.Show("chest open") +
-                        cc.fangqibaoxiangImg.gameObject.activeSelf.Show("chest skip") +
-                        (cc.baoxiangImages.gameObject.activeSelf ? "   chest gave " + cc.baoxiangImages.GetChild(0).GetChild(0).GetComponent<Text>().text + " gold" : "") +
-                        (cc.openBaoxiang.activeSelf && cc.daojuImage.sprite != null ? "   chest gave ring " + cc.daojuImage.sprite.name : ""));
+                        cc.fangqibaoxiangImg.gameObject.activeSelf.Show("chest skip"));
             }
             if (shopShown)
             {
@@ -468,7 +480,7 @@ namespace Player
                     sb.Line("line " + l.lineId + "  ends " + (l.lineColor1 ?? "-") + "/" + (l.lineColor2 ?? "-") + (Lit(l) ? "  lit" : ""));
                 }
                 var bar = BarPickers;
-                sb.Line("bar: " + string.Join("  ", bar.Select((p, i) => (i + 1) + ":[" + string.Join(",", p.colors) + "]")));
+                sb.Line("bar: " + string.Join("  ", bar.Select((p, i) => (i + 1) + ":[" + string.Join(",", p.colors) + "]")) + "   offset " + F(Bar.rect.offsetMin.x));
                 var placed = uiParent.Cast<Transform>().Select(t => t.GetComponent<UiDragController>()).Where(p => !p.gameObject.activeSelf && p.pointCon != null);
                 if (placed.Any()) sb.Line("on points: " + string.Join("  ", placed.Select(p => p.pointCon.pointId + ":[" + string.Join(",", p.colors) + "]")));
             }
