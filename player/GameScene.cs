@@ -349,7 +349,7 @@ namespace Player
         protected override string Command(string[] w, ref float seconds)
         {
             string arg = w.Length > 1 ? w[1] : "";
-            if (w[0] is "tap" or "drag" or "move" or "swipe" or "scroll" && Covered() != null) return Covered();
+            if (w[0] is "tap" or "drag" or "move" or "swipe" or "scroll" && Covered() is string covered) return covered;
             switch (w[0] + (w.Length > 1 && (w[0] == "chest" || w[0] == "page" || w[0] == "scroll") ? " " + arg : ""))
             {
                 case "start": Manager.MoveToGame(); Controller.StartGame(); return null;
