@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -107,6 +108,38 @@ namespace Meldario.Tests
             Assert.Single(System.Text.RegularExpressions.Regex.Matches(saved, "\"id\":\"1\""));
             Assert.Contains("\"ids\":\"009,002\"", saved);
             Assert.Equal(6, new meldario.LevelData().ReadJson().Count);
+
+            UnityEngine.Random.InitState(1);
+            int logged = play.Log.ToString().Length;
+            play.Do("set level 78", "set x 1", "set y 2", "grid", "click 001", "set type 0", "edit", "save");
+            Assert.DoesNotContain("0aaaaaaa", play.Log.ToString().Substring(logged));
+            Assert.Contains("\"id\":\"78\"", LevelFile(play));
+        }
+
+        [Fact]
+        public void E5_UnderACommaLocaleSavedPositionsLoadInTheEditorAndTheGame()
+        {
+            var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            comma.NumberFormat.NumberGroupSeparator = ".";
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = comma;
+            try
+            {
+                using var play = new Play();
+                play.Editor();
+                play.Do("list", "load 2", "save", "list", "load 2");
+                Assert.Contains("point 002 type 0 colors 3 at -8.33,0", play.Screen);
+
+                play.Game();
+                UnityEngine.PlayerPrefs.SetInt("levelIndex", 1);
+                play.Do("start");
+                Assert.Equal(-8.33f, play.G.Points.First(p => p.pointId == "002").transform.localPosition.x, 0.01f);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }

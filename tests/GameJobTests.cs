@@ -172,6 +172,13 @@ namespace Meldario.Tests
             play.Do("start", "tip");
             Assert.Matches("tip: point (002 wants 3|008 wants 6) ", play.Screen);
             Assert.Contains("tips 1", play.Screen);
+
+            var tip = System.Text.RegularExpressions.Regex.Match(play.Screen, "tip: point (\\d+) wants (\\d+)").Groups;
+            var picture = play.G.Controller.tipRect.GetComponent<SpriteRenderer>();
+            Sprite first = picture.sprite;
+            play.Do("drag " + (play.G.BarPickers.FindIndex(b => b.colors[0] == tip[2].Value) + 1) + " " + tip[1].Value, "tip");
+            Assert.Contains("tip: point ", play.Screen);
+            Assert.True(first == null && picture.sprite != null, "the earlier tip picture is destroyed");
         }
 
         [Fact]
@@ -184,6 +191,10 @@ namespace Meldario.Tests
             play.Do("hard");
             Assert.Contains("超难模式-第1关", play.Screen);
             Assert.Contains("bar: 1:[0]  2:[9,2,0,7]", play.Screen);
+            string bar = play.Screen.Split('\n').First(l => l.StartsWith("bar: "));
+            play.G.Controller.ResetUIButtons();
+            play.Do("wait 0.02");
+            Assert.Contains(bar + "\n", play.Screen);
             play.Do("hard");
             Assert.Contains("第6关", play.Screen);
         }
@@ -222,7 +233,7 @@ namespace Meldario.Tests
         }
 
         [Fact]
-        public void G10_BuyingWithoutEnoughGoldChangesNothing()
+        public void G10_BuyingWithoutEnoughGoldOrWithEveryPipeOwnedChangesNothing()
         {
             using var play = new Play(("levelIndex", 3), ("gold", 150), ("guanzi2", 1));
             play.Game();
@@ -231,6 +242,12 @@ namespace Meldario.Tests
             play.Do("buy");
             Assert.Equal(150, PlayerPrefs.GetInt("gold"));
             Assert.Equal(0, Enumerable.Range(1, 11).Count(i => i != 2 && PlayerPrefs.GetInt("guanzi" + i) == 1));
+
+            foreach (int i in Enumerable.Range(1, 11)) PlayerPrefs.SetInt("guanzi" + i, 1);
+            PlayerPrefs.SetInt("gold", 5000);
+            play.Game();
+            play.Do("start", "shop", "buy");
+            Assert.Equal(5000, PlayerPrefs.GetInt("gold"));
         }
 
         [Fact]
@@ -277,6 +294,12 @@ namespace Meldario.Tests
             Assert.Equal(-386f, play.G.Bar.rect.offsetMin.x);
             play.Do("scroll left");
             Assert.Equal(-141f, play.G.Bar.rect.offsetMin.x);
+
+            play.G.Bar.clickChange(-1);
+            play.G.Bar.gameObject.SetActive(false);
+            play.G.Bar.gameObject.SetActive(true);
+            play.Do("scroll right");
+            Assert.Equal(-386f, play.G.Bar.rect.offsetMin.x);
         }
 
         [Fact]

@@ -240,7 +240,7 @@ namespace meldario
                 int angleDegreePrecision,
                 int radiusPrecision)
             {
-                return ((int)(startAngleDegree - this.startAngleDegree) != 0)
+                return ((int)((startAngleDegree - this.startAngleDegree) * angleDegreePrecision) != 0)
                     || ((int)((angleDegree - this.angleDegree) * angleDegreePrecision)) != 0
                     || ((int)((radius - this.radius) * radiusPrecision)) != 0;
             }

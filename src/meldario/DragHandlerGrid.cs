@@ -42,6 +42,11 @@ namespace meldario
             }
         }
 
+        private void OnDisable()
+        {
+            c = null;
+        }
+
         public void clickChange(int value){
             if (c == null)
             {

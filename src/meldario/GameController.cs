@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -165,8 +166,10 @@ namespace meldario
         {
             if (tipCount > 0)
             {
-                GetTip();
-                SetTipCountText(-1);
+                if (GetTip())
+                {
+                    SetTipCountText(-1);
+                }
             }
             else
             {
@@ -174,7 +177,7 @@ namespace meldario
             }
         }
 
-        public void GetTip()
+        public bool GetTip()
         {
             Dictionary<int, List<PointController>> colorKeyPointValue = new Dictionary<int, List<PointController>>();
             Dictionary<PointController, int> ceshi = new Dictionary<PointController, int>();
@@ -288,7 +291,7 @@ namespace meldario
             colorKeyPointValue.TryGetValue(maxNum, out tipList);
             if (tipList == null)
             {
-                return;
+                return false;
             }
             int max1 = 0;
             PointController point = null;
@@ -307,6 +310,10 @@ namespace meldario
                 Destroy(tipPoint.GetChild(1).gameObject);
             }
 
+            if (tipClose != null)
+            {
+                StopCoroutine(tipClose);
+            }
             nowTipPointController = point;
             GameObject stand = Instantiate(point.transform.Find("stand").gameObject, tipPoint);
             stand.SetActive(true);
@@ -339,6 +346,7 @@ namespace meldario
                 tipRect.transform.GetChild(0).gameObject.SetActive(true);
                 tipRect.transform.GetChild(1).gameObject.SetActive(false);
             }
+            return true;
         }
 
         private void OnEnable()
@@ -589,7 +597,7 @@ namespace meldario
                 {
                     jiaocheng.Level1(pointTranDict["002"].position);
                 }
-                else if (nowLevelIndex == 1)
+                else if (nowLevelIndex == 1 || nowLevelIndex == 2)
                 {
                     jiaocheng.Level2_01(pointTranDict["005"].position);
                 }
@@ -614,7 +622,7 @@ namespace meldario
                 Destroy(uiParent.GetChild(i).gameObject);
             }
             //颜色按钮的颜色
-            foreach (string color in data[PlayerPrefs.GetInt("levelIndex", 0)].colors)
+            foreach (string color in (HardFlg == 0 ? data[PlayerPrefs.GetInt("levelIndex", 0)] : superData[PlayerPrefs.GetInt("superLevelIndex", 0)]).colors)
             {
                 string[] colors1 = color.Split(new char[] { ',' });
                 bool isLight = false;
@@ -677,7 +685,7 @@ namespace meldario
             int xLength = int.Parse(json.xCount);
             int yLength = int.Parse(json.yCount);
             //所有关卡的缩放大小
-            float scale = float.Parse(json.scale);
+            float scale = float.Parse(json.scale, CultureInfo.InvariantCulture);
             int guanzi = PlayerPrefs.GetInt("guanzi", 0);
             foreach (GameObject o in backGroundMask)
             {
@@ -699,7 +707,7 @@ namespace meldario
             {
                 string[] posClass = levelPointData.pos.Split(new char[] { ',' });
                 //计算点的位置，必须是固定的位置
-                Vector3 point1 = new Vector3(float.Parse(posClass[0]), 0, float.Parse(posClass[1]));
+                Vector3 point1 = new Vector3(float.Parse(posClass[0], CultureInfo.InvariantCulture), 0, float.Parse(posClass[1], CultureInfo.InvariantCulture));
                 //生成点
                 Transform pointTransform = Instantiate(pointPrefab, parentTransform).GetComponent<Transform>();
                 pointTransform.localPosition = point1;
@@ -1127,7 +1135,7 @@ namespace meldario
                 string s = string.Join(",", nowTipPointController.UiObj.GetComponent<UiDragController>().colors);
                 if (nowTipPointController.colors == s)
                 {
-                    StartCoroutine(TipClose());
+                    tipClose = StartCoroutine(TipClose());
                     nowTipPointController = null;
                 }
                 else
@@ -1147,6 +1155,7 @@ namespace meldario
 
         }
 
+        private Coroutine tipClose;
         private IEnumerator TipClose()
         {
             tipAnimator.Play("Close");

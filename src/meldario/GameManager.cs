@@ -168,7 +168,7 @@ namespace meldario
 
             }
             Debug.Log(goldUseCount);
-            if(PlayerPrefs.GetInt("gold",0)< goldUseCount)
+            if(PlayerPrefs.GetInt("gold",0)< goldUseCount || haveValue.Count == 0)
             {
                 return;
             }

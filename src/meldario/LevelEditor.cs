@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -192,7 +193,12 @@ namespace meldario
 
         public void SetLineColor(string value)
         {
-            color[pointLink.IndexOf(nowSelectLine.id)] = value;
+            int index = pointLink.IndexOf(nowSelectLine.id);
+            if (index < 0)
+            {
+                return;
+            }
+            color[index] = value;
             ResetLine();
         }
 
@@ -233,7 +239,7 @@ namespace meldario
                 Xfield.text = nowLevel.xCount;
                 Yfield.text = nowLevel.yCount;
                 scaleField.text = nowLevel.scale;
-                transform.rotation = Quaternion.Euler( new Vector3(0, 0, float.Parse(nowLevel.rotation)));
+                transform.rotation = Quaternion.Euler( new Vector3(0, 0, float.Parse(nowLevel.rotation, CultureInfo.InvariantCulture)));
 
                 SetBackGround();
 
@@ -246,7 +252,7 @@ namespace meldario
                     ep.id = item.id;
                     ep.type = item.type;
                     ep.colors = item.colors;
-                    ep.transform.localPosition = new Vector3(float.Parse(item.pos.Split(',')[0]), float.Parse(item.pos.Split(',')[1]), 0f);
+                    ep.transform.localPosition = new Vector3(float.Parse(item.pos.Split(',')[0], CultureInfo.InvariantCulture), float.Parse(item.pos.Split(',')[1], CultureInfo.InvariantCulture), 0f);
                 }
                 foreach (var item in nowLevel.connets)
                 {
@@ -266,7 +272,7 @@ namespace meldario
             nowLevel.xCount = Xfield.text;
             nowLevel.yCount = Yfield.text;
             nowLevel.scale = scaleField.text;
-            nowLevel.rotation = transform.rotation.eulerAngles.z + "";
+            nowLevel.rotation = transform.rotation.eulerAngles.z.ToString(CultureInfo.InvariantCulture);
 
             //ポイント保存
             List<LevelPointData> levelPointData = new List<LevelPointData>();
@@ -274,7 +280,7 @@ namespace meldario
             {
                 LevelPointData dt = new LevelPointData();
                 dt.id = item.id;
-                dt.pos = item.transform.localPosition.x + "," + item.transform.localPosition.y; ;
+                dt.pos = item.transform.localPosition.x.ToString(CultureInfo.InvariantCulture) + "," + item.transform.localPosition.y.ToString(CultureInfo.InvariantCulture); ;
                 dt.type = item.type;
                 if (item.type == "2")
                 {//カラーチェンジの場合色情報を持たせる
@@ -384,7 +390,7 @@ namespace meldario
                 //ランダム配置の制御
                 int r = UnityEngine.Random.Range(0, 5);
                 Debug.Log(r + "aaaaaaa");
-                for (int i=0; i< r; i++)
+                for (int i=0; i< r && lineColor.Count > 0; i++)
                 {
                     string aa = lineColor[0];
                     for (int j = 0; j < lineColor.Count; j++)
@@ -490,7 +496,7 @@ namespace meldario
             {
                 if (pointLink[i].Contains(nowSelectPoint.id))
                 {
-                    pointLink[i] = pointLink[i].Replace(nowSelectPoint.id, pointIdField.text);
+                    pointLink[i] = String.Join(",", Array.ConvertAll(pointLink[i].Split(','), s => s == nowSelectPoint.id ? pointIdField.text : s));
                 }
             }
             nowSelectPoint.id = pointIdField.text;
@@ -514,7 +520,7 @@ namespace meldario
 
             for (int i =pointLink.Count -1; i>= 0; i--)
             {
-                if (pointLink[i].Contains(id))
+                if (Array.IndexOf(pointLink[i].Split(','), id) >= 0)
                 {
                     pointLink.RemoveAt(i);
                     color.RemoveAt(i);

@@ -215,6 +215,10 @@ namespace meldario
                 t += Time.fixedDeltaTime;
                 yield return new WaitForFixedUpdate();
             }
+            for (int i = 0; i < circular.childCount; i++)
+            {
+                Destroy(newObj.transform.GetChild(i).GetComponent<MeshRenderer>().material);
+            }
             Destroy(newObj);
         }
         #endregion

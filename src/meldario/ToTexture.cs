@@ -10,6 +10,7 @@ namespace meldario
     {
         public SpriteRenderer spriteRenderer;
         public RenderTexture renderTexture;
+        private Sprite outputSprite;
         void OnEnable()
         {
             RenderToTexture();
@@ -28,8 +29,14 @@ namespace meldario
             // Apply uploads the read pixels before the sprite uses the texture.
             resultTexture.Apply();
 
+            // 上一次生成的 Sprite 和 Texture2D 不再使用
+            if (outputSprite != null)
+            {
+                Destroy(outputSprite.texture);
+                Destroy(outputSprite);
+            }
             // 创建新的 Sprite 对象，将 Texture2D 转换为 Sprite
-            Sprite outputSprite = Sprite.Create(resultTexture, new Rect(0, 0, resultTexture.width, resultTexture.height), new Vector2(0.5f, 0.5f));
+            outputSprite = Sprite.Create(resultTexture, new Rect(0, 0, resultTexture.width, resultTexture.height), new Vector2(0.5f, 0.5f));
 
             // 将 Sprite 应用到 SpriteRenderer 组件上
             spriteRenderer.sprite = outputSprite;

@@ -27,20 +27,19 @@ namespace meldario {
         // Update is called once per frame
         void Update()
         {
-            // At a bound the whole colour is reassigned with alpha pinned to that bound. The step
-            // in the same frame then moves alpha back inside, so it does not flip again next
-            // frame.
+            // At a bound alpha is pinned to that bound, keeping the tint. The step in the same
+            // frame then moves alpha back inside, so it does not flip again next frame.
             if (image.color.a <= 0.2f || image.color.a >= 0.99f)
             {
                 if (status)
                 {
                     status = false;
-                    image.color = new Color(255, 255, 255, 0.2f);
+                    image.color = new Color(image.color.r, image.color.g, image.color.b, 0.2f);
                 }
                 else
                 {
                     status = true;
-                    image.color = new Color(255, 255, 255, 0.99f);
+                    image.color = new Color(image.color.r, image.color.g, image.color.b, 0.99f);
                 }
             }
 
