@@ -109,6 +109,7 @@ namespace Meldario.Tests
             Assert.Contains("\"ids\":\"009,002\"", saved);
             Assert.Equal(6, new meldario.LevelData().ReadJson().Count);
 
+            // A type 0 point on no line; seed 1 makes the save shift its (empty) colours.
             UnityEngine.Random.InitState(1);
             int logged = play.Log.ToString().Length;
             play.Do("set level 78", "set x 1", "set y 2", "grid", "click 001", "set type 0", "edit", "save");
