@@ -146,7 +146,7 @@ namespace meldario
         {
             tipCount += count;
             PlayerPrefs.SetInt("tipCount", tipCount);
-            tipCountText.text = tipCount.ToString("");
+            tipCountText.text = tipCount.ToString();
             if (tipCount > 0)
             {
                 tipCountText.gameObject.SetActive(true);
@@ -180,7 +180,7 @@ namespace meldario
         public bool GetTip()
         {
             Dictionary<int, List<PointController>> colorKeyPointValue = new Dictionary<int, List<PointController>>();
-            Dictionary<PointController, int> ceshi = new Dictionary<PointController, int>();
+            Dictionary<PointController, int> tipScore = new Dictionary<PointController, int>();
             foreach (KeyValuePair<string, PointController> valuePair in pointControlDict)
             {
                 if (valuePair.Value.type == "0")
@@ -197,7 +197,7 @@ namespace meldario
                     colorKeyPointValue[strings.Length] = controllers;
                     if (valuePair.Value.UiObj == null)
                     {
-                        ceshi[valuePair.Value] = strings.Length + 1;
+                        tipScore[valuePair.Value] = strings.Length + 1;
 
                     }
                     else
@@ -206,7 +206,7 @@ namespace meldario
                         if (string.Join(",", strings) == string.Join(",", uidStrings))
                         {
                             //不需要提示
-                            ceshi[valuePair.Value] = 0;
+                            tipScore[valuePair.Value] = 0;
                             Debug.Log(valuePair.Key);
                         }
                         else
@@ -232,15 +232,15 @@ namespace meldario
                                     break;
                                 }
                             }
-                            if (flg == true)
+                            if (flg)
                             {
                                 //只要调整下位置  错误的方向但是颜色是对的
-                                ceshi[valuePair.Value] = 1;
+                                tipScore[valuePair.Value] = 1;
                             }
                             else
                             {
                                 //颜色错误
-                                ceshi[valuePair.Value] = strings.Length;
+                                tipScore[valuePair.Value] = strings.Length;
                             }
                         }
                     }
@@ -263,16 +263,16 @@ namespace meldario
                     int score = 0;
                     if (pointList.Count == 1)
                     {
-                        score = ceshi[pointList[0]];
+                        score = tipScore[pointList[0]];
                     }
                     else if (pointList.Count > 1)
                     {
                         int max = 0;
                         foreach (PointController p in pointList)
                         {
-                            if (ceshi[p] > max)
+                            if (tipScore[p] > max)
                             {
-                                max = ceshi[p];
+                                max = tipScore[p];
                             }
                         }
                         Debug.Log(max);
@@ -297,9 +297,9 @@ namespace meldario
             PointController point = null;
             foreach (PointController p in tipList)
             {
-                if (max1 < ceshi[p])
+                if (max1 < tipScore[p])
                 {
-                    max1 = ceshi[p];
+                    max1 = tipScore[p];
                     point = p;
                 }
             }
@@ -318,12 +318,12 @@ namespace meldario
             GameObject stand = Instantiate(point.transform.Find("stand").gameObject, tipPoint);
             stand.SetActive(true);
             stand.layer = 5;
-            GameObject gouanzi = Instantiate(point.transform.Find("circle").gameObject, tipPoint);
-            gouanzi.SetActive(true);
-            gouanzi.layer = 5;
-            gouanzi.transform.localScale = new Vector3(1.1f, 1f, 1.1f);
+            GameObject circle = Instantiate(point.transform.Find("circle").gameObject, tipPoint);
+            circle.SetActive(true);
+            circle.layer = 5;
+            circle.transform.localScale = new Vector3(1.1f, 1f, 1.1f);
 
-            CricularMesh[] cricularMeshs = gouanzi.gameObject.GetComponentsInChildren<CricularMesh>();
+            CricularMesh[] cricularMeshs = circle.GetComponentsInChildren<CricularMesh>();
             string[] colors = point.colors.Split(new char[] { ',' });
             for (int i = 0; i < colors.Length; i++)
             {
@@ -670,7 +670,7 @@ namespace meldario
             {
                 nowLevelIndex = PlayerPrefs.GetInt("levelIndex", 0);
                 //安卓--打开游戏记录
-                youmeng.GameStartOrEnd((nowLevelIndex).ToString(), 0);
+                youmeng.GameStartOrEnd(nowLevelIndex.ToString(), 0);
                 levelText.text = "第" + (nowLevelIndex + 1).ToString() + "关";
                 json = data[PlayerPrefs.GetInt("levelIndex", 0)];
             }
@@ -678,7 +678,7 @@ namespace meldario
             {
                 nowLevelIndex = PlayerPrefs.GetInt("superLevelIndex", 0);
                 //打开游戏记录
-                youmeng.GameStartOrEnd("h" + (nowLevelIndex).ToString(), 0);
+                youmeng.GameStartOrEnd("h" + nowLevelIndex.ToString(), 0);
                 levelText.text = "超难模式-第" + (nowLevelIndex + 1).ToString() + "关";
                 json = superData[PlayerPrefs.GetInt("superLevelIndex", 0)];
             }
@@ -737,10 +737,8 @@ namespace meldario
                 //两个点创建一条线
                 for (int i = 0; i < ids.Length - 1; i++)
                 {
-                    Vector3 pos1 = Vector3.zero;
-                    Vector3 pos2 = Vector3.zero;
-                    pos1 = pointTranDict[ids[i]].localPosition;
-                    pos2 = pointTranDict[ids[i + 1]].localPosition;
+                    Vector3 pos1 = pointTranDict[ids[i]].localPosition;
+                    Vector3 pos2 = pointTranDict[ids[i + 1]].localPosition;
                     Transform lineTransform = Instantiate(linePrefab, parentTransform).GetComponent<Transform>();
                     Vector3 vc = pos2 - pos1;
                     float angle = Vector3.Angle(vc, Vector3.right);
@@ -811,7 +809,7 @@ namespace meldario
                             float angle30 = Angle_360(Vector3.right, pos1);
                             float angle1 = Angle_360(pos1, posLeft);
                             float angle2 = Angle_360(posRight, pos1);
-                            mesh.startAngleDegree = 360 - angle30 - (angle1) * 0.5f;
+                            mesh.startAngleDegree = 360 - angle30 - angle1 * 0.5f;
                             if (mesh.startAngleDegree < 0)
                             {
                                 mesh.startAngleDegree += 360;
@@ -887,7 +885,6 @@ namespace meldario
             }
             pointIds.Add(pointId2);
             pointToPointDict[pointId1] = pointIds;
-            pointIds = null;
             pointToPointDict.TryGetValue(pointId2, out pointIds);
             if (pointIds == null)
             {
