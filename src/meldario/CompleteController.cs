@@ -39,13 +39,13 @@ public class CompleteController : MonoBehaviour
     public AudioSourceController audioSourceController;
     public AudioClip gameClear,openBoxiangAudio;
 
-    private Vector3 inLocalPos, outLocalPos,localCompelete,localSlider,localGold;
+    private Vector3 inLocalPos, outLocalPos,localComplete,localSlider,localGold;
     public Image continueImage;
     void Start()
     {
         inLocalPos = tujianUI.localPosition;
         outLocalPos = GameUi.localPosition;
-        localCompelete = completeUiRect.localPosition;
+        localComplete = completeUiRect.localPosition;
         localSlider = sliderRect.localPosition;
         localGold = goldRect.localPosition;
     }
@@ -64,7 +64,7 @@ public class CompleteController : MonoBehaviour
     /// <returns></returns>
     IEnumerator GameComplete()
     {
-        GoldImage.transform.localPosition = new Vector3(0, 0, 0);
+        GoldImage.transform.localPosition = Vector3.zero;
 
         continueButton.SetActive(true);
         openBaoxiang.SetActive(false);
@@ -83,8 +83,8 @@ public class CompleteController : MonoBehaviour
         audioSourceController.playAudio(gameClear);
         while (t < 1)
         {
-            kuodaImage.localScale = Vector3.Slerp(new Vector3(10, 10, 10), new Vector3(16, 16, 16), 1 * t);
-            kuodaSpriteRender.color = Color.Lerp(new Color(255, 255, 255, 1), new Color(255, 255, 255, 0), 1 * t);
+            kuodaImage.localScale = Vector3.Slerp(new Vector3(10, 10, 10), new Vector3(16, 16, 16), t);
+            kuodaSpriteRender.color = Color.Lerp(new Color(255, 255, 255, 1), new Color(255, 255, 255, 0), t);
             t += Time.fixedDeltaTime;
             yield return new WaitForFixedUpdate();
         }
@@ -137,20 +137,20 @@ public class CompleteController : MonoBehaviour
         goldText.text = "0";
         continueImage.raycastTarget = false;
 
-        completeUiRect.localPosition = localCompelete + new Vector3(840, 0, 0);
+        completeUiRect.localPosition = localComplete + new Vector3(840, 0, 0);
         sliderRect.localPosition = localSlider + new Vector3(-840, 0, 0);
         goldRect.localPosition = localGold + new Vector3(840, 0, 0);
 
         t = 0;
         while (t < 0.25f)
         {
-            completeUiRect.localPosition = Vector3.Lerp(localCompelete + new Vector3(840, 0, 0), localCompelete, t*4);
+            completeUiRect.localPosition = Vector3.Lerp(localComplete + new Vector3(840, 0, 0), localComplete, t*4);
             GameUi.localPosition = Vector3.Lerp(outLocalPos, inLocalPos, t*4);
             GameButton.localPosition = Vector3.Lerp(new Vector3(0, 60, 90), new Vector3(0, -413, 90), t*4);
             t += Time.fixedDeltaTime;
             yield return new WaitForFixedUpdate();
         }
-        completeUiRect.localPosition = localCompelete;
+        completeUiRect.localPosition = localComplete;
 
         t = 0;
         while (t < 0.25f)
@@ -190,18 +190,18 @@ public class CompleteController : MonoBehaviour
             kaibaoxiangImg.gameObject.SetActive(true);
             fangqibaoxiangImg.gameObject.SetActive(true);
 
-            Color flg1 = chestText.color;
-            Color flg1End = new Color(chestText.color.r, chestText.color.g, chestText.color.b, 0);
-            Color flg2 = chesetBackGround1.color;
-            Color flg2End = new Color(chesetBackGround1.color.r, chesetBackGround1.color.g, chesetBackGround1.color.b, 0);
-            Color flg3 = chesetBackGround2.color;
-            Color flg3End = new Color(chesetBackGround2.color.r, chesetBackGround2.color.g, chesetBackGround2.color.b, 0);
-            Color flg4 = chesetImage.color;
-            Color flg4End = new Color(chesetImage.color.r, chesetImage.color.g, chesetImage.color.b, 0);
-            Color flg5 = chesetFillImage.color;
-            Color flg5End = new Color(chesetFillImage.color.r, chesetFillImage.color.g, chesetFillImage.color.b, 0);
+            Color chestTextColor = chestText.color;
+            Color chestTextColorEnd = new Color(chestText.color.r, chestText.color.g, chestText.color.b, 0);
+            Color chestBackGround1Color = chesetBackGround1.color;
+            Color chestBackGround1ColorEnd = new Color(chesetBackGround1.color.r, chesetBackGround1.color.g, chesetBackGround1.color.b, 0);
+            Color chestBackGround2Color = chesetBackGround2.color;
+            Color chestBackGround2ColorEnd = new Color(chesetBackGround2.color.r, chesetBackGround2.color.g, chesetBackGround2.color.b, 0);
+            Color chestImageColor = chesetImage.color;
+            Color chestImageColorEnd = new Color(chesetImage.color.r, chesetImage.color.g, chesetImage.color.b, 0);
+            Color chestFillImageColor = chesetFillImage.color;
+            Color chestFillImageColorEnd = new Color(chesetFillImage.color.r, chesetFillImage.color.g, chesetFillImage.color.b, 0);
 
-            Color goldImageColor = new Color(1, 1, 1, 1);
+            Color goldImageColor = Color.white;
             Color goldImageColorEnd = new Color(1, 1, 1, 0);
             Color goldTextColor = goldTexts[0].color;
             Color goldTextColorEnd = new Color(goldTexts[0].color.r, goldTexts[0].color.g, goldTexts[0].color.b, 0);
@@ -210,11 +210,11 @@ public class CompleteController : MonoBehaviour
             {
                 //渐变关闭
 
-                chestText.color = Color.Lerp(flg1, flg1End, 2*t);
-                chesetBackGround1.color = Color.Lerp(flg2, flg2End, 2 * t);
-                chesetBackGround2.color = Color.Lerp(flg3, flg3End, 2 * t);
-                chesetImage.color = Color.Lerp(flg4, flg4End, 2 * t);
-                chesetFillImage.color = Color.Lerp(flg5, flg5End, 2 * t);
+                chestText.color = Color.Lerp(chestTextColor, chestTextColorEnd, 2*t);
+                chesetBackGround1.color = Color.Lerp(chestBackGround1Color, chestBackGround1ColorEnd, 2 * t);
+                chesetBackGround2.color = Color.Lerp(chestBackGround2Color, chestBackGround2ColorEnd, 2 * t);
+                chesetImage.color = Color.Lerp(chestImageColor, chestImageColorEnd, 2 * t);
+                chesetFillImage.color = Color.Lerp(chestFillImageColor, chestFillImageColorEnd, 2 * t);
 
                 goldImage.color = Color.Lerp(goldImageColor, goldImageColorEnd, 2 * t);
                 foreach (var item in goldTexts)
@@ -267,7 +267,7 @@ public class CompleteController : MonoBehaviour
         float t = 0;
         while (t <0.25f)
         {
-            completeUiRect.localPosition = Vector3.Lerp(localCompelete, localCompelete + new Vector3(-840, 0, 0), t * 4);
+            completeUiRect.localPosition = Vector3.Lerp(localComplete, localComplete + new Vector3(-840, 0, 0), t * 4);
             sliderRect.localPosition = Vector3.Lerp(localSlider, localSlider + new Vector3(-840, 0, 0), t * 4);
             goldRect.localPosition = Vector3.Lerp(localGold, localGold + new Vector3(-840, 0, 0), t * 4);
             t += Time.fixedDeltaTime;
@@ -424,10 +424,10 @@ public class CompleteController : MonoBehaviour
     {
         mask.SetActive(true);
         
-        GoldImage.transform.localPosition = new Vector3(0, 0, 0);
-        GoldImage.gameObject.SetActive(true);
+        GoldImage.transform.localPosition = Vector3.zero;
+        GoldImage.SetActive(true);
         particleGetGold.transform.localRotation = Quaternion.Euler(0,0,15);
-        particleGetGold.gameObject.SetActive(true);
+        particleGetGold.SetActive(true);
         manager.GetGold(50);
         youmeng.Bonus(50);
 
@@ -446,7 +446,7 @@ public class CompleteController : MonoBehaviour
 
         mask.SetActive(false);
         
-        particleGetGold.gameObject.SetActive(false);
+        particleGetGold.SetActive(false);
         goldImageFlg.color = Color.white;
 
     }
@@ -459,14 +459,14 @@ public class CompleteController : MonoBehaviour
     {
         mask.SetActive(true);
         itemImage.SetActive(true);
-        GoldImage.gameObject.SetActive(true);
+        GoldImage.SetActive(true);
 
         itemImage.transform.localPosition = new Vector3(247, 0, 0);
         itemImage.transform.parent.GetComponent<Animator>().Play("getItem");
 
         GoldImage.transform.localPosition = new Vector3(-247, 0, 0);
-        particleGetGold.transform.localRotation = Quaternion.Euler(0, 0, 0);
-        particleGetGold.gameObject.SetActive(true);
+        particleGetGold.transform.localRotation = Quaternion.identity;
+        particleGetGold.SetActive(true);
         manager.GetGold(50);
         youmeng.Bonus(50);
 
@@ -490,7 +490,7 @@ public class CompleteController : MonoBehaviour
 
         mask.SetActive(false);
 
-        particleGetGold.gameObject.SetActive(false);
+        particleGetGold.SetActive(false);
         itemImage.SetActive(false);
 
         goldImageFlg.color = Color.white;
