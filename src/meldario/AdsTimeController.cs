@@ -5,13 +5,13 @@ namespace meldario
 {
     public class AdsTimeController : MonoBehaviour
     {
-        int palyTime;
+        int playTime;
         int lastAdsTime;
         // Start is called before the first frame update
         void Start()
         {
             lastAdsTime = 0;
-            palyTime = 0;
+            playTime = 0;
             StartCoroutine(StartTime());
         }
         /// <summary>
@@ -22,7 +22,7 @@ namespace meldario
             while (true)
             {
                 yield return new WaitForSeconds(1f);
-                palyTime += 1;
+                playTime += 1;
             }
         }
     
@@ -32,16 +32,16 @@ namespace meldario
         public bool CanPlayAds()
         {
             //开始玩游戏7分钟内不能发广告
-            if(palyTime <=60*7)
+            if(playTime <=60*7)
             {
                 return false;
             }
             //开始玩游戏7分钟后到22分钟,距上次广告3分钟内不能发广告
-            if (palyTime >60*7 && palyTime <= 60*22 && palyTime - lastAdsTime <= 60*3)
+            if (playTime >60*7 && playTime <= 60*22 && playTime - lastAdsTime <= 60*3)
             {
                 return false;
             }
-            if (palyTime > 60*22)
+            if (playTime > 60*22)
             {
                 return false;
             }
@@ -56,12 +56,12 @@ namespace meldario
             }
             else
             {
-                return palyTime - lastAdsTime;
+                return playTime - lastAdsTime;
             }
         }
         public void PlayAds()
         {
-            lastAdsTime = palyTime;
+            lastAdsTime = playTime;
         }
     }
 }

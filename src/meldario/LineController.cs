@@ -16,16 +16,16 @@ namespace meldario
 
         bool islighting = false;
 
-        bool canLigth = true;
+        bool canLight = true;
 
         Color changeColor = new Color(0, 0, 0, 1);
         float changeSpeed = 0.3f;
 
         public IEnumerator Lighting()
         {
-            canLigth = false;
+            canLight = false;
 
-            Color changeColor = new Color(0, 0, 0, 1 * Time.fixedDeltaTime);
+            Color changeColor = new Color(0, 0, 0, Time.fixedDeltaTime);
             string lightColor = lineColor1;
             if (lineColor1 == "999")
             {
@@ -39,43 +39,43 @@ namespace meldario
             float timeFlg = 0f;
             Color noLightStart = new Color(noLigth.color.r, noLigth.color.g, noLigth.color.b, 1);
             Color noLightEnd = new Color(noLigth.color.r, noLigth.color.g, noLigth.color.b, 0);
-            Color listhStart = new Color(lightImage.color.r, lightImage.color.g, lightImage.color.b, 0);
-            Color listhEnd = new Color(lightImage.color.r, lightImage.color.g, lightImage.color.b,1);
+            Color lightStart = new Color(lightImage.color.r, lightImage.color.g, lightImage.color.b, 0);
+            Color lightEnd = new Color(lightImage.color.r, lightImage.color.g, lightImage.color.b,1);
             while (timeFlg < 1f)
             {
                 timeFlg += Time.fixedDeltaTime;
                 if (lineColor1 == lineColor2 || lineColor1 == "999" || lineColor2 == "999")
                 {
                     noLigth.color = Color.Lerp(noLightStart, noLightEnd, timeFlg);
-                    lightImage.color = Color.Lerp(listhStart, listhEnd, timeFlg);
+                    lightImage.color = Color.Lerp(lightStart, lightEnd, timeFlg);
                 }
                 
                 yield return new WaitForFixedUpdate();
 
             }
 
-            canLigth = true;
+            canLight = true;
             islighting = true;
         }
 
         public IEnumerator NoLighting()
         {
-            canLigth = false;
-            Color changeColor = new Color(0, 0, 0, 1 * Time.fixedDeltaTime);
+            canLight = false;
+            Color changeColor = new Color(0, 0, 0, Time.fixedDeltaTime);
             float timeFlg = 1f;
             while (timeFlg > 0f)
             {
                 timeFlg -= Time.fixedDeltaTime;
                 if (lineColor1 != lineColor2 || lineColor1 == null)
                 {
-                    noLigth.color += changeColor * 1;
-                    lightImage.color -= changeColor * 1;
+                    noLigth.color += changeColor;
+                    lightImage.color -= changeColor;
                 }
                 yield return new WaitForFixedUpdate();
 
             }
 
-            canLigth = true;
+            canLight = true;
             islighting = false;
 
         }

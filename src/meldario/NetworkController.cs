@@ -60,15 +60,15 @@ namespace meldario
                 {
                     S2C_Cmd_Http s2C_Cmd_Http = S2C_Cmd_Http.Parser.ParseFrom(webRequest.downloadHandler.data);
                     Debug.LogError("s2C_Cmd_Http:" + s2C_Cmd_Http.Cmd);
-                    S2C_Login loginResponst = S2C_Login.Parser.ParseFrom(s2C_Cmd_Http.Data);
+                    S2C_Login loginResponse = S2C_Login.Parser.ParseFrom(s2C_Cmd_Http.Data);
                     if (s2C_Cmd_Http.Cmd != ResultCode.Ok)
                     {
                         Token = "";
                     }
                     else
                     {
-                        Token = loginResponst.Token;
-                        Debug.LogError("id:"+ loginResponst.PlayInfo.AccountId);
+                        Token = loginResponse.Token;
+                        Debug.LogError("id:"+ loginResponse.PlayInfo.AccountId);
                     }
                 }
             }
@@ -89,18 +89,18 @@ namespace meldario
             using (UnityWebRequest webRequest = new UnityWebRequest(url, "POST"))
             {
                 Debug.LogError("send_ads");
-                C2S_AD login = new C2S_AD();
-                login.Channel = channel;
-                login.StateType = stateType;
-                login.Type = type;
-                login.Time = time;
-                login.Interval = interval;
+                C2S_AD ad = new C2S_AD();
+                ad.Channel = channel;
+                ad.StateType = stateType;
+                ad.Type = type;
+                ad.Time = time;
+                ad.Interval = interval;
 
                 C2S_Cmd_Http send = new C2S_Cmd_Http
                 {
                     Token = Token,
                     Type = RequestType.AdState,
-                    Data = login.ToByteString()
+                    Data = ad.ToByteString()
                 };
 
                 byte[] bytes = send.ToByteArray();

@@ -105,17 +105,17 @@ namespace meldario
             if (lightCircule.localScale.x >= 4.5f)
             {
                 lightCircule.localScale = new Vector3(4.5f, 4.5f, 4.5f);
-                ligthVectorFlg = -Vector3.one * lightSpeed;
+                lightVectorFlg = -Vector3.one * lightSpeed;
             }
             else if (lightCircule.localScale.x <= 3f)
             {
                 lightCircule.localScale = new Vector3(3f, 3f, 3f);
-                ligthVectorFlg = Vector3.one * lightSpeed;
+                lightVectorFlg = Vector3.one * lightSpeed;
             }
 
-            lightCircule.localScale += ligthVectorFlg * Time.deltaTime;
+            lightCircule.localScale += lightVectorFlg * Time.deltaTime;
         }
-        Vector3 ligthVectorFlg = Vector3.one;
+        Vector3 lightVectorFlg = Vector3.one;
         float lightSpeed = 1f;
         public IEnumerator DefaultColor()
         {
