@@ -163,7 +163,7 @@ namespace meldario
             backGround.transform.localScale = new Vector3(25f / x, 30f / y, 1);
             backGround.size = new Vector2(x, y);
 
-            int aa = 1;
+            int pointNumber = 1;
 
             for (int i = 0; i < x; i++)
             {
@@ -172,14 +172,14 @@ namespace meldario
                 {
                     float posY = 30f / y * j + 15f / y - 15f;
 
-                    string idFlg = aa + "";
+                    string idFlg = pointNumber + "";
                     while (idFlg.Length < 3)
                     {
                         idFlg = "0" + idFlg;
                     }
 
                     CreatePoint(posX, posY, idFlg);
-                    aa++;
+                    pointNumber++;
                 }
             }
             return;
@@ -280,7 +280,7 @@ namespace meldario
             {
                 LevelPointData dt = new LevelPointData();
                 dt.id = item.id;
-                dt.pos = item.transform.localPosition.x.ToString(CultureInfo.InvariantCulture) + "," + item.transform.localPosition.y.ToString(CultureInfo.InvariantCulture); ;
+                dt.pos = item.transform.localPosition.x.ToString(CultureInfo.InvariantCulture) + "," + item.transform.localPosition.y.ToString(CultureInfo.InvariantCulture);
                 dt.type = item.type;
                 if (item.type == "2")
                 {//カラーチェンジの場合色情報を持たせる
@@ -354,10 +354,10 @@ namespace meldario
                             y2 = item.transform.localPosition - point.transform.localPosition;
                         }
                     }
-                    float axis = Angle_360(Vector3.right, x2);
-                    float bxis = Angle_360(Vector3.right, y2);
+                    float xAngle = Angle_360(Vector3.right, x2);
+                    float yAngle = Angle_360(Vector3.right, y2);
 
-                    return bxis.CompareTo(axis);
+                    return yAngle.CompareTo(xAngle);
                 });
 
                 List<string> lineColor = new List<string>();
@@ -392,12 +392,12 @@ namespace meldario
                 Debug.Log(r + "aaaaaaa");
                 for (int i=0; i< r && lineColor.Count > 0; i++)
                 {
-                    string aa = lineColor[0];
+                    string firstColor = lineColor[0];
                     for (int j = 0; j < lineColor.Count; j++)
                     {
                         if (j == lineColor.Count - 1)
                         {
-                            lineColor[j] = aa;
+                            lineColor[j] = firstColor;
                         }
                         else
                         {
