@@ -806,10 +806,10 @@ namespace meldario
                             Vector3 pos1 = pointTranDict[stringListPair.Key].localPosition - pointTranDict[stringListPair.Value[i]].localPosition;
                             Vector3 posLeft = pointTranDict[stringListPair.Key].localPosition - pointTranDict[stringListPair.Value[(i - 1) >= 0 ? i - 1 : stringListPair.Value.Count - 1]].localPosition;
                             Vector3 posRight = pointTranDict[stringListPair.Key].localPosition - pointTranDict[stringListPair.Value[(i + 1) <= stringListPair.Value.Count - 1 ? i + 1 : 0]].localPosition;
-                            float angle30 = Angle_360(Vector3.right, pos1);
+                            float linkAngle = Angle_360(Vector3.right, pos1);
                             float angle1 = Angle_360(pos1, posLeft);
                             float angle2 = Angle_360(posRight, pos1);
-                            mesh.startAngleDegree = 360 - angle30 - angle1 * 0.5f;
+                            mesh.startAngleDegree = 360 - linkAngle - angle1 * 0.5f;
                             if (mesh.startAngleDegree < 0)
                             {
                                 mesh.startAngleDegree += 360;
